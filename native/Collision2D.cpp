@@ -263,14 +263,14 @@ void Manager::Calculation(bool updatePathfindingGrid) {
 			if (i >= 0) m_grid[i] |= o->PathfindingGridAttribute;
 			continue;
 		}
-		float b[4];
+		float b[4], cell = m_gridLength / m_gridEdge;
 		Shape s = ShapeOf(o);
 		Bounds(s, b);
 		for (int y = Cell(b[1], m_gridY, m_gridLength, m_gridEdge); y <= Cell(b[3], m_gridY, m_gridLength, m_gridEdge); y++)
 			for (int x = Cell(b[0], m_gridX, m_gridLength, m_gridEdge); x <= Cell(b[2], m_gridX, m_gridLength, m_gridEdge); x++) {
-				Point c = GridCentre(y * m_gridEdge + x);
-				float cell = m_gridLength / m_gridEdge;
-				if (Overlap(Box(c.x, c.y, cell, cell, 0), s)) m_grid[y * m_gridEdge + x] |= o->PathfindingGridAttribute;
+				int i = y * m_gridEdge + x;
+				Point c = GridCentre(i);
+				if (Overlap(Box(c.x, c.y, cell, cell, 0), s)) m_grid[i] |= o->PathfindingGridAttribute;
 			}
 	}
 }
