@@ -251,8 +251,8 @@ void Manager::Calculation(bool updatePathfindingGrid) {
 		Shape s = ShapeOf(o);
 		Candidates(s, near);
 		for (CollisionObject* p : near)
-			if (p != o && Counts(p, o->m_attribute) && Counts(o, p->m_attribute) && Overlap(s, ShapeOf(p)))
-				o->m_isHit = true;
+			if (std::less<>()(o, p) && Counts(p, o->m_attribute) && Counts(o, p->m_attribute) && Overlap(s, ShapeOf(p)))
+				o->m_isHit = p->m_isHit = true;
 	}
 	if (!updatePathfindingGrid || m_gridEdge <= 0) return;
 	std::fill(m_grid.begin(), m_grid.end(), 0);
