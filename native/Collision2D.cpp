@@ -355,6 +355,11 @@ bool Manager::Search(float sx, float sy, float tx, float ty, int maxClose, const
 	std::vector<float> cost(n * n, INFINITY);
 	std::vector<int> parent(n * n, -1);
 	std::vector<bool> done(n * n, false);
+	std::vector<signed char> known(n * n, -1);
+	auto isBlocked = [&](int j) {
+		if (known[j] < 0) known[j] = blocked(j);
+		return known[j] == 1;
+	};
 	std::priority_queue<std::pair<float, int>, std::vector<std::pair<float, int>>, std::greater<>> open;
 	cost[start] = 0;
 	open.push({ distance(start) / cell, start });
@@ -377,8 +382,8 @@ bool Manager::Search(float sx, float sy, float tx, float ty, int maxClose, const
 		for (int dy = -1; dy <= 1; dy++)
 			for (int dx = -1; dx <= 1; dx++) {
 				int nx = x + dx, ny = y + dy, j = ny * n + nx;
-				if ((!dx && !dy) || nx < 0 || ny < 0 || nx >= n || ny >= n || done[j] || blocked(j)) continue;
-				if (dx && dy && (blocked(y * n + nx) || blocked(ny * n + x))) continue;
+				if ((!dx && !dy) || nx < 0 || ny < 0 || nx >= n || ny >= n || done[j] || isBlocked(j)) continue;
+				if (dx && dy && (isBlocked(y * n + nx) || isBlocked(ny * n + x))) continue;
 				float c = cost[i] + (dx && dy ? (float)M_SQRT2 : 1.f);
 				if (c < cost[j]) {
 					cost[j] = c;
@@ -387,7 +392,8 @@ bool Manager::Search(float sx, float sy, float tx, float ty, int maxClose, const
 				}
 			}
 	}
-	for (int i = best; i >= 0; i = parent[i]) path.insert(path.begin(), GridCentre(i));
+	for (int i = best; i >= 0; i = parent[i]) path.push_back(GridCentre(i));
+	std::reverse(path.begin(), path.end());
 	return perfect;
 }
 
