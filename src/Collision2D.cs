@@ -613,7 +613,7 @@ namespace Collision2D {
 			swigCPtr = new HandleRef(this, cPtr);
 		}
 
-		internal static new HandleRef getCPtr(ObjectCircle obj) {
+		internal static HandleRef getCPtr(ObjectCircle obj) {
 			return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
 		}
 
@@ -643,20 +643,20 @@ namespace Collision2D {
 		internal ObjectCircle(Manager pManager, float radius, ushort group, ushort mask) : this(Collision2DPINVOKE.new_ObjectCircle(Manager.getCPtr(pManager), radius, group, mask), true) {
 		}
 
-		private new void SetPosX(float x) {
+		private void SetPosX(float x) {
 			Collision2DPINVOKE.ObjectCircle_SetPosX(swigCPtr, x);
 		}
 
-		private new void SetPosY(float y) {
+		private void SetPosY(float y) {
 			Collision2DPINVOKE.ObjectCircle_SetPosY(swigCPtr, y);
 		}
 
-		private new float GetPosX() {
+		private float GetPosX() {
 			float ret = Collision2DPINVOKE.ObjectCircle_GetPosX(swigCPtr);
 			return ret;
 		}
 
-		private new float GetPosY() {
+		private float GetPosY() {
 			float ret = Collision2DPINVOKE.ObjectCircle_GetPosY(swigCPtr);
 			return ret;
 		}
@@ -689,7 +689,7 @@ namespace Collision2D {
 			swigCPtr = new HandleRef(this, cPtr);
 		}
 
-		internal static new HandleRef getCPtr(ObjectRectangle obj) {
+		internal static HandleRef getCPtr(ObjectRectangle obj) {
 			return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
 		}
 
@@ -717,20 +717,20 @@ namespace Collision2D {
 		internal ObjectRectangle(Manager pManager, float width, float height, float rotation, ushort group, ushort mask) : this(Collision2DPINVOKE.new_ObjectRectangle__SWIG_1(Manager.getCPtr(pManager), width, height, rotation, group, mask), true) {
 		}
 
-		private new void SetPosX(float x) {
+		private void SetPosX(float x) {
 			Collision2DPINVOKE.ObjectRectangle_SetPosX(swigCPtr, x);
 		}
 
-		private new void SetPosY(float y) {
+		private void SetPosY(float y) {
 			Collision2DPINVOKE.ObjectRectangle_SetPosY(swigCPtr, y);
 		}
 
-		private new float GetPosX() {
+		private float GetPosX() {
 			float ret = Collision2DPINVOKE.ObjectRectangle_GetPosX(swigCPtr);
 			return ret;
 		}
 
-		private new float GetPosY() {
+		private float GetPosY() {
 			float ret = Collision2DPINVOKE.ObjectRectangle_GetPosY(swigCPtr);
 			return ret;
 		}
