@@ -584,8 +584,7 @@ namespace Collision2D {
 				// freed first, while the native object and its user data can still be read.
 				// Freeing it lets the managed wrapper be collected once callers drop it.
 				if(GetRefCount()==1){
-					IntPtr ptr = this.GetUserData();
-					var handle= (GCHandle )ptr;
+					var handle = (GCHandle)this.GetUserData();
 					handle.Free();
 					SetUserData(IntPtr.Zero);
 				}
