@@ -122,6 +122,14 @@ static int Cell(float v, float offset, float side, int n) {
 	return f < 0 ? 0 : f >= n ? n - 1 : (int)f;
 }
 
+// The cells of an n x n split of a square that the bounding box b meets: first x, first y, last x, last y.
+static void CellRange(const float b[4], float offsetX, float offsetY, float side, int n, int c[4]) {
+	c[0] = Cell(b[0], offsetX, side, n);
+	c[1] = Cell(b[1], offsetY, side, n);
+	c[2] = Cell(b[2], offsetX, side, n);
+	c[3] = Cell(b[3], offsetY, side, n);
+}
+
 template <class T> static bool CopyOut(const std::vector<T>& src, T* dst, int dst_length, int& outputed_length) {
 	outputed_length = std::min((int)src.size(), dst_length);
 	std::copy(src.begin(), src.begin() + outputed_length, dst);
@@ -207,10 +215,11 @@ void Manager::Rebuild() {
 		int level = 0, index = 0;
 		if (b[0] >= m_offsetX && b[1] >= m_offsetY && b[2] <= m_offsetX + m_side && b[3] <= m_offsetY + m_side)
 			for (int k = m_layers - 1; k > 0; k--) {
-				int n = 1 << k, x = Cell(b[0], m_offsetX, m_side, n), y = Cell(b[1], m_offsetY, m_side, n);
-				if (x == Cell(b[2], m_offsetX, m_side, n) && y == Cell(b[3], m_offsetY, m_side, n)) {
+				int n = 1 << k, c[4];
+				CellRange(b, m_offsetX, m_offsetY, m_side, n, c);
+				if (c[0] == c[2] && c[1] == c[3]) {
 					level = k;
-					index = y * n + x;
+					index = c[1] * n + c[0];
 					break;
 				}
 			}
@@ -224,10 +233,13 @@ void Manager::Candidates(const Shape& shape, std::vector<CollisionObject*>& out)
 	float b[4];
 	Bounds(shape, b);
 	for (int k = 0; k < m_layers; k++) {
-		int n = 1 << k, base = ((1 << 2 * k) - 1) / 3;
-		for (int y = Cell(b[1], m_offsetY, m_side, n); y <= Cell(b[3], m_offsetY, m_side, n); y++)
-			for (int x = Cell(b[0], m_offsetX, m_side, n); x <= Cell(b[2], m_offsetX, m_side, n); x++)
-				out.insert(out.end(), m_cells[base + y * n + x].begin(), m_cells[base + y * n + x].end());
+		int n = 1 << k, base = ((1 << 2 * k) - 1) / 3, c[4];
+		CellRange(b, m_offsetX, m_offsetY, m_side, n, c);
+		for (int y = c[1]; y <= c[3]; y++)
+			for (int x = c[0]; x <= c[2]; x++) {
+				const auto& cell = m_cells[base + y * n + x];
+				out.insert(out.end(), cell.begin(), cell.end());
+			}
 	}
 }
 
@@ -264,13 +276,15 @@ void Manager::Calculation(bool updatePathfindingGrid) {
 			continue;
 		}
 		float b[4], cell = m_gridLength / m_gridEdge;
+		int c[4];
 		Shape s = ShapeOf(o);
 		Bounds(s, b);
-		for (int y = Cell(b[1], m_gridY, m_gridLength, m_gridEdge); y <= Cell(b[3], m_gridY, m_gridLength, m_gridEdge); y++)
-			for (int x = Cell(b[0], m_gridX, m_gridLength, m_gridEdge); x <= Cell(b[2], m_gridX, m_gridLength, m_gridEdge); x++) {
+		CellRange(b, m_gridX, m_gridY, m_gridLength, m_gridEdge, c);
+		for (int y = c[1]; y <= c[3]; y++)
+			for (int x = c[0]; x <= c[2]; x++) {
 				int i = y * m_gridEdge + x;
-				Point c = GridCentre(i);
-				if (Overlap(Box(c.x, c.y, cell, cell, 0), s)) m_grid[i] |= o->PathfindingGridAttribute;
+				Point centre = GridCentre(i);
+				if (Overlap(Box(centre.x, centre.y, cell, cell, 0), s)) m_grid[i] |= o->PathfindingGridAttribute;
 			}
 	}
 }
