@@ -378,6 +378,7 @@ bool Manager::Search(float sx, float sy, float tx, float ty, int maxClose, const
 	cost[start] = 0;
 	open.push({ distance(start) / cell, start });
 	int best = start;
+	float bestDistance = distance(start);
 	bool perfect = false;
 	while (!open.empty()) {
 		int i = open.top().second;
@@ -390,7 +391,10 @@ bool Manager::Search(float sx, float sy, float tx, float ty, int maxClose, const
 			perfect = true;
 			break;
 		}
-		if (distance(i) < distance(best)) best = i;
+		if (float d = distance(i); d < bestDistance) {
+			best = i;
+			bestDistance = d;
+		}
 		if ((int)closed.size() >= maxClose) break;
 		int x = i % n, y = i / n;
 		for (int dy = -1; dy <= 1; dy++)
